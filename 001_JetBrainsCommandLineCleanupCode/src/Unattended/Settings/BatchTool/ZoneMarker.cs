@@ -1,0 +1,10 @@
+using JetBrains.Application.BuildScript.Application.Zones;
+using JetBrains.ReSharperAutomationTools.CommandLine.Common.Environment;
+
+namespace JetBrains.CommandLine.CleanupCode.Unattended.Settings.BatchTool
+{
+  [ZoneMarker]
+  public class ZoneMarker : IRequire<IBatchToolEnvironmentZone>
+  {
+  }
+}
