@@ -1,12 +1,8 @@
 using System;
 using JetBrains.Application.BuildScript;
 using JetBrains.Application.BuildScript.Application.Add;
-using JetBrains.Application.BuildScript.Application.Tasks;
 using JetBrains.Build;
-using JetBrains.Build.Flow;
-using JetBrains.ReSharperAutomationTools.CommandLine.Common.BuildScript;
 using JetBrains.ReSharperAutomationTools.CommandLine.Common.Console.Util;
-using JetBrains.ReSharperAutomationTools.CommandLine.Common.Console.BuildScript;
 using JetBrains.Annotations;
 using JetBrains.Application.BuildScript.Solution;
 using JetBrains.Util;

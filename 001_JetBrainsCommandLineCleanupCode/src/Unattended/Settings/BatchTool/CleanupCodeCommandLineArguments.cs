@@ -15,7 +15,8 @@ using JetBrains.Util.Extension;
 namespace JetBrains.CommandLine.CleanupCode.Unattended.Settings.BatchTool
 {
   [ShellComponent]
-  public sealed class CleanupCodeCommandLineArguments : ProductCommandLineArguments<CleanupCodeSettingsData>
+  public sealed class CleanupCodeCommandLineArguments : ProductCommandLineArguments<CleanupCodeSettingsData>,
+    IProductCommandLineArguments<SettingsData>
   {
     private const string ExeName = "CleanupCode.exe";
 
