@@ -5,7 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Serialization;
 using JetBrains.Application;
 using JetBrains.Application.Hosting;
@@ -215,9 +217,10 @@ namespace JetBrains.ReSharperAutomationTools.CommandLine.Common.Console.BatchToo
 
     public string Serialize()
     {
-      var writer = new StringWriter();
-      new XmlSerializer(typeof(T)).Serialize(writer, SettingsRaw);
-      return writer.ToString();
+      var stream = new MemoryStream();
+      using (var writer = XmlWriter.Create(stream, new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) }))
+        new XmlSerializer(typeof(T)).Serialize(writer, SettingsRaw);
+      return Encoding.UTF8.GetString(stream.ToArray());
     }
   }
 
