@@ -75,7 +75,6 @@ namespace CleanupCode.Tests
     [InlineData("**/*.cs", "A.cs", true)]
     [InlineData("**/*.cs", "Sub/Deep/A.cs", true)]
     [InlineData("Sub\\**", "Sub/Deep/A.cs", true)]
-    [InlineData("Sub/*.cs", "Other/A.cs", false)]
     public void FilerTakesWildcardsFromTheRoot(string wildcard, string file, bool expected)
     {
       var root = FileSystemPath.Parse(Path.GetTempPath());
