@@ -14,8 +14,9 @@ namespace JetBrains.Application.BuildScript
   public static class GlobalDefines
   {
     public static readonly string FullMarketingVersionString = typeof(GlobalDefines).Assembly.GetAssemblyCustomBuildProperty_SemanticVersion();
-    public static readonly int MajorVersionNumber = JetSemanticVersion.Parse(FullMarketingVersionString).Major;
-    public static readonly int MinorVersionNumber = JetSemanticVersion.Parse(FullMarketingVersionString).Minor;
+    private static readonly JetSemanticVersion ourVersion = JetSemanticVersion.Parse(FullMarketingVersionString);
+    public static readonly int MajorVersionNumber = ourVersion.Major;
+    public static readonly int MinorVersionNumber = ourVersion.Minor;
   }
 
   public sealed record ProductHomeDirArtifact(FileSystemPath ProductHomeDir);

@@ -210,7 +210,8 @@ namespace JetBrains.ReSharperAutomationTools.CommandLine.Common.Application
       var componentAssembly = mixins.Select(mixin => mixin.Assembly()).DefaultIfEmpty(assembly).First();
       var types = componentAssembly.GetTypes().Concat(typeof(CommandLineProgram).Assembly.GetTypes()).Where(type => type.IsClass).ToList();
       var zones = ActiveZones(zoneType, types);
-      var activeTypes = types.Where(type => IsActive(type, types, zones)).ToList();
+      var markers = types.Where(type => type.IsDefined(typeof(ZoneMarkerAttribute))).ToList();
+      var activeTypes = types.Where(type => IsActive(type, markers, zones)).ToList();
 
       var lifetime = new LifetimeDefinition();
       var logger = ConsoleToolLogger.Instance;
@@ -248,9 +249,8 @@ namespace JetBrains.ReSharperAutomationTools.CommandLine.Common.Application
     }
 
     /// <summary>A type is active when every zone required by a zone marker of its namespace, or of one around it, is.</summary>
-    private static bool IsActive(Type type, List<Type> types, HashSet<Type> zones) =>
-      types.Where(marker => marker.IsDefined(typeof(ZoneMarkerAttribute)) &&
-                            (type.Namespace == marker.Namespace || type.Namespace?.StartsWith(marker.Namespace + ".") == true))
+    private static bool IsActive(Type type, List<Type> markers, HashSet<Type> zones) =>
+      markers.Where(marker => type.Namespace == marker.Namespace || type.Namespace?.StartsWith(marker.Namespace + ".") == true)
         .SelectMany(marker => ZoneArguments(marker, typeof(IRequire<>)))
         .All(zones.Contains);
 
