@@ -35,9 +35,9 @@ namespace JetBrains.CommandLine.CleanupCode.Environment
         public override string ProductTwitterUrl => null;
         public override string ProductUrlEvaluate => "http://www.product-vendor.example/resharper/features/command-line.html";
 
-        public CleanupCodeProductInfo(Lifetime lifetime, [NotNull] HostInfo hostInfo, [NotNull] ApplicationPackages apppkgs, [NotNull] ILogger logger,
+        public CleanupCodeProductInfo(Lifetime lifetime, [NotNull] HostInfo hostInfo, [NotNull] ApplicationPackages applicationPackages, [NotNull] ILogger logger,
           Assembly assemblyInPackage = null)
-          : base(lifetime, hostInfo, apppkgs, logger, assemblyInPackage)
+          : base(lifetime, hostInfo, applicationPackages, logger, assemblyInPackage)
         {
         }
     }

@@ -25,8 +25,8 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.Console
                                      [NotNull] IApplicationHost applicationHost,
                                      [NotNull] SolutionSettingsReadyForSolutionInstanceComponent solutionSettingsReadyForSolutionInstanceComponent,
                                      DbDriverManager driverManager, PolymorphicMarshallers polymorphicMarshallers,
-                                     [NotNull] IShellLocks taskHost)
-        : base(lifetime, logger, settingsStore, solution, applicationHost, solutionSettingsReadyForSolutionInstanceComponent, driverManager, polymorphicMarshallers, taskHost)
+                                     [NotNull] IShellLocks locks)
+        : base(lifetime, logger, settingsStore, solution, applicationHost, solutionSettingsReadyForSolutionInstanceComponent, driverManager, polymorphicMarshallers, locks)
     {
       myCachesHomeDirectory = settings.CachesHomeDirectory;
       

@@ -55,16 +55,16 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.ConsoleCodeEditing
       void DumpGeneralInformation()
       {
         logger.Info("Dump platforms");
-        var writer1 = new StringWriter();
+        var platformsWriter = new StringWriter();
         var platformManager = GetComponent<PlatformManager>(invocator, container);
-        platformManager.Dump(writer1);
-        logger.Info(writer1.ToString());
+        platformManager.Dump(platformsWriter);
+        logger.Info(platformsWriter.ToString());
 
         logger.Info("Dump SDK manager");
-        var writer2 = new StringWriter();
+        var sdkManagerWriter = new StringWriter();
         var sdkManager = GetComponent<ISdkManager>(invocator, container);
-        sdkManager.Dump(writer2);
-        logger.Info(writer2.ToString());
+        sdkManager.Dump(sdkManagerWriter);
+        logger.Info(sdkManagerWriter.ToString());
 
         logger.Info("Running with options");
         logger.Info(argumentsRaw.Serialize());

@@ -85,10 +85,10 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.Settings.BatchTool
           return false;
         }
 
-        FileSystemPath absoleteSolutionFile = myStartupDirectory.Combine(solutionFile);
-        if (!absoleteSolutionFile.ExistsFile)
+        FileSystemPath absoluteSolutionFile = myStartupDirectory.Combine(solutionFile);
+        if (!absoluteSolutionFile.ExistsFile)
         {
-          errorDescription = $"Can't find target solution file on path {absoleteSolutionFile}";
+          errorDescription = $"Can't find target solution file on path {absoluteSolutionFile}";
           return false;
         }
 
