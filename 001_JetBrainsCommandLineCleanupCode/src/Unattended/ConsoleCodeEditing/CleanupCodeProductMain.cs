@@ -168,8 +168,7 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.ConsoleCodeEditing
       try
       {
         var cleanupCodeLauncher = solution.GetComponent<CleanupCodeLauncher>();
-        var result = cleanupCodeLauncher.Run();
-        return result ? 0 : 1;
+        return cleanupCodeLauncher.Run() ? 0 : 1;
       }
       catch (Exception ex)
       {

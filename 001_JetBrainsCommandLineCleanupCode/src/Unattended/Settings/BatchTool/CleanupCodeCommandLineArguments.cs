@@ -57,7 +57,7 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.Settings.BatchTool
       {
         IncludeWildcards = includeScope
           .Split(';', StringSplitOptions.RemoveEmptyEntries)
-          .Select(s => new PathWildcard(s.ToString()))
+          .Select(s => new PathWildcard(s))
           .ToArray();
       }
 
@@ -66,7 +66,7 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.Settings.BatchTool
       {
         ExcludeWildcards = excludeScope
           .Split(';', StringSplitOptions.RemoveEmptyEntries)
-          .Select(s => new PathWildcard(s.ToString()))
+          .Select(s => new PathWildcard(s))
           .ToArray();
       }
 
@@ -105,7 +105,7 @@ namespace JetBrains.CommandLine.CleanupCode.Unattended.Settings.BatchTool
       get
       {
         // Debug overrides any verbosity given and forces verbose logging.
-        return true.Equals(SettingsRaw?.Debug)
+        return SettingsRaw?.Debug == true
           ? LoggingLevel.VERBOSE
           : SettingsRaw?.Verbosity;
       }
